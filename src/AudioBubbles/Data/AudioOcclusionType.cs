@@ -1,0 +1,10 @@
+using System;
+
+namespace AudioBubbles
+{
+    public enum AudioOcclusionType
+    {
+        Simple,
+        Double
+    }
+}
