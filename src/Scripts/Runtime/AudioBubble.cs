@@ -288,7 +288,7 @@ namespace AudioBubbles {
 		}
 
 		private bool IsPointWithinCollider(Collider collider, Vector3 point) {
-			return (collider.ClosestPoint(point) - point).sqrMagnitude < Mathf.Epsilon * Mathf.Epsilon;
+			return (collider.ClosestPoint(point) - point).sqrMagnitude <= Mathf.Epsilon * Mathf.Epsilon;
 		}
 		public class Entity {
 			public AudioSource LinkedAudioSource { get; set; }
