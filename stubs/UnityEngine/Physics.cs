@@ -87,13 +87,15 @@ namespace UnityEngine {
 		/// Finds the nearest collider within maxDistance whose object's layer is in layerMask.
 		/// </summary>
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask, QueryTriggerInteraction queryTriggerInteraction) {
-			hitInfo = new RaycastHit { distance = float.PositiveInfinity };
+			hitInfo = default;
+			float nearest = float.PositiveInfinity;
 			foreach (var collider in Host.Components<Collider>().Where(c => (layerMask & 1 << c.gameObject.layer) != 0)) {
-				if (collider.Raycast(ray, out float distance) && distance <= maxDistance && distance < hitInfo.distance) {
+				if (collider.Raycast(ray, out float distance) && distance <= maxDistance && distance < nearest) {
+					nearest = distance;
 					hitInfo = new RaycastHit { point = ray.origin + ray.direction * distance, distance = distance };
 				}
 			}
-			return hitInfo.distance <= maxDistance;
+			return nearest <= maxDistance;
 		}
 
 		public static bool Linecast(Vector3 start, Vector3 end, int layerMask, QueryTriggerInteraction queryTriggerInteraction) {
