@@ -125,16 +125,12 @@ namespace AudioBubbles.Tests {
 		[Fact]
 		public void SimpleOcclusionLowersTheCutoffBehindAWallInItsMask() {
 			Listener(Vector3.zero);
-			var radio = new GameObject("Radio");
-			radio.transform.position = new Vector3(0, 0, 10);
-			radio.AddComponent<AudioSource>();
-			var occlusion = radio.AddComponent<AudioOcclusion>();
-			radio.SendMessage("Reset");
+			var occlusion = Radio(AudioOcclusionType.Simple);
 			Assert.Equal(LayerMask.GetMask("Default"), occlusion.Mask.value);
 			occlusion.OcclusionQueryFrequency = 2;
 			var wall = Box(new Vector3(0, 0, 5), new Vector3(4, 4, 1));
 			Run(0.1f);
-			var filter = radio.GetComponent<AudioLowPassFilter>();
+			var filter = occlusion.GetComponent<AudioLowPassFilter>();
 			Assert.Equal(3000, filter.cutoffFrequency);
 
 			Object.Destroy(wall);
@@ -157,15 +153,10 @@ namespace AudioBubbles.Tests {
 		public void DoubleOcclusionFollowsTheCurveAtTheWallThickness() {
 			Listener(Vector3.zero);
 			Box(new Vector3(0, 0, 5), new Vector3(4, 4, 2));
-			var radio = new GameObject("Radio");
-			radio.transform.position = new Vector3(0, 0, 10);
-			radio.AddComponent<AudioSource>();
-			var occlusion = radio.AddComponent<AudioOcclusion>();
-			occlusion.OcclusionType = AudioOcclusionType.Double;
-			occlusion.Mask = LayerMask.GetMask("Default");
+			var occlusion = Radio(AudioOcclusionType.Double);
 			occlusion.OccludedLowPassCurve = new AnimationCurve(new Keyframe(0, 22000), new Keyframe(4, 2000));
 			Run(0.1f);
-			Assert.Equal(12000, radio.GetComponent<AudioLowPassFilter>().cutoffFrequency, 1f);
+			Assert.Equal(12000, occlusion.GetComponent<AudioLowPassFilter>().cutoffFrequency, 1f);
 		}
 
 		[Fact]

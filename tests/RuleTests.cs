@@ -47,15 +47,10 @@ namespace AudioBubbles.Tests {
 		public void OcclusionRules() {
 			// A wall that only one of the two line casts hits has no thickness
 			var listener = Listener(Vector3.zero);
-			var radio = new GameObject("Radio");
-			radio.transform.position = new Vector3(0, 0, 10);
-			radio.AddComponent<AudioSource>();
-			var occlusion = radio.AddComponent<AudioOcclusion>();
-			occlusion.OcclusionType = AudioOcclusionType.Double;
-			occlusion.Mask = LayerMask.GetMask("Default");
+			var occlusion = Radio(AudioOcclusionType.Double);
 			var wall = Box(Vector3.zero, new Vector3(4, 4, 4));
 			Run(0.1f);
-			var filter = radio.GetComponent<AudioLowPassFilter>();
+			var filter = occlusion.GetComponent<AudioLowPassFilter>();
 			Assert.Equal(22000, filter.cutoffFrequency);
 
 			// The cutoff falls at OcclusionUpdateSpeedDown and rises at OcclusionUpdateSpeedUp

@@ -61,6 +61,17 @@ namespace AudioBubbles.Tests {
 			};
 		}
 
+		// A source at (0, 0, 10) whose occlusion mask is set by the editor's Reset
+		protected static AudioOcclusion Radio(AudioOcclusionType type) {
+			var radio = new GameObject("Radio");
+			radio.transform.position = new Vector3(0, 0, 10);
+			radio.AddComponent<AudioSource>();
+			var occlusion = radio.AddComponent<AudioOcclusion>();
+			occlusion.OcclusionType = type;
+			radio.SendMessage("Reset");
+			return occlusion;
+		}
+
 		protected static void Near(Vector3 expected, Vector3 actual) {
 			Assert.True(Vector3.Distance(expected, actual) < 0.02f, $"expected {expected}, got {actual}");
 		}

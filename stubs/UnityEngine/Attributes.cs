@@ -6,9 +6,7 @@ namespace UnityEngine {
 	}
 
 	public class TooltipAttribute : PropertyAttribute {
-		public readonly string tooltip;
 		public TooltipAttribute(string tooltip) {
-			this.tooltip = tooltip;
 		}
 	}
 
@@ -16,11 +14,7 @@ namespace UnityEngine {
 	}
 
 	public class RangeAttribute : PropertyAttribute {
-		public readonly float min;
-		public readonly float max;
 		public RangeAttribute(float min, float max) {
-			this.min = min;
-			this.max = max;
 		}
 	}
 
@@ -31,9 +25,7 @@ namespace UnityEngine {
 	}
 
 	public class RequireComponent : Attribute {
-		public Type m_Type0;
 		public RequireComponent(Type requiredComponent) {
-			m_Type0 = requiredComponent;
 		}
 	}
 }
