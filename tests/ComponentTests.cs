@@ -4,9 +4,9 @@ using Xunit;
 
 namespace AudioBubbles.Tests {
 	/// <summary>
-	/// One test a job, through the package's components as the example host joins them.
+	/// One test for each thing the package does, through its components as the example host joins them.
 	/// </summary>
-	public class JobTests : SceneTest {
+	public class ComponentTests : SceneTest {
 		[Fact]
 		public void AmbientLoopFadesInOutAndPlaysAgain() {
 			Listener(Vector3.zero);
