@@ -3,7 +3,7 @@ using Xunit;
 
 namespace AudioBubbles.Tests {
 	/// <summary>
-	/// The rules and branches that those components rest on and that ComponentTests does not take.
+	/// The rules and branches that the components rest on and that ComponentTests does not take.
 	/// </summary>
 	public class RuleTests : SceneTest {
 		[Fact]
